@@ -425,7 +425,6 @@ public class LZInventoryManager : MonoBehaviour
 			if (G_MN.Num_line >= G_MN.NumLineWin) {
 				G_MN.Level++;
 				G_MN.Num_line = 0;
-				G_MN.Num_move = G_MN.calculatorStep();
 				manage.Slide_UI((float)G_MN.Num_line / G_MN.NumLineWin);
 
 				// Stars from Num_move: below 3 gives 0, 3–4 gives 1, 5–9 gives 2, and 10 or more
