@@ -132,7 +132,7 @@ public class Scene
 		if ((words[0] == "tap" || words[0] == "drag") && n.Take(count).Any(id => id < 0 || id > 48))
 			return "no such cell: cells are 0 to 48";
 		// A popup's buttons close it.
-		if (count == 0 && words[0] != "undo") {
+		if (new[] { "next", "again", "replay", "home", "keep" }.Contains(words[0])) {
 			foreach (GameObject popup in new[] { pop.PopOver, pop.PopLevel, pop.PopItem })
 				popup.GetComponent<UITweener>().PlayReverse();
 		}
