@@ -31,12 +31,6 @@ public class Scene
 		return go.AddComponent<T>();
 	}
 
-	static UILabel Label(string name, bool enabled = true) {
-		UILabel label = Add<UILabel>(name);
-		label.enabled = enabled;
-		return label;
-	}
-
 	static GameObject Popup(string name) {
 		UITweener popup = Add<UITweener>(name);
 		popup.gameObject.AddComponent<UILabel>();
@@ -50,12 +44,12 @@ public class Scene
 		for (int i = 0; i < 6; i++)
 			ui.Suggest[i] = Add<UISprite>("Suggest" + i);
 		ui.Slide = Add<UISlider>("Slide");
-		ui.LevelLabel = Label("Level");
-		ui.ScoreLabel = Label("Score");
-		ui.HighScoreLabel = Label("HighScore");
-		ui.MoveLabel = Label("Move");
+		ui.LevelLabel = Add<UILabel>("Level");
+		ui.ScoreLabel = Add<UILabel>("Score");
+		ui.HighScoreLabel = Add<UILabel>("HighScore");
+		ui.MoveLabel = Add<UILabel>("Move");
 		for (int i = 0; i < 4; i++)
-			ui.ItemLabels[i] = Label("Item" + i);
+			ui.ItemLabels[i] = Add<UILabel>("Item" + i);
 		pop = Add<PopUPMn>("Pop_Mn");
 		pop.PopOver = Popup("PopOver");
 		pop.PopLevel = Popup("PopLevel");
