@@ -453,12 +453,16 @@ public class LZInventoryManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The cells are freed in realMap after 0.3s and their sprites hidden after another 0.3s.
+	/// The cells are freed in realMap after 0.3s and their sprites hidden after another 0.3s. A
+	/// snapshot that SetGroupSlot took in between (BM has moved on from slot) is freed of them too.
 	/// </summary>
 	IEnumerator EffectRemove(System.Collections.ArrayList arr) {
+		int slot = BM;
 		yield return new WaitForSeconds(0.3f);
 		for (int i = 0; i < arr.Count; i++) {
 			UnTick((int)arr[i]);
+			if (BM != slot)
+				backupMap[slot, (int)arr[i]] = -1;
 		}
 		yield return new WaitForSeconds(0.3f);
 		if (Audio.transform.GetComponent<Soundmanager>().soundON == 1) {
