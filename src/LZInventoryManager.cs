@@ -153,9 +153,9 @@ public class LZInventoryManager : MonoBehaviour
 		}
 	}
 
-	public void RandomNextColor(int level) {
+	public void RandomNextColor(int count) {
 		for (int i = 0; i < 6; i++) {
-			if (i < level) {
+			if (i < count) {
 				// The upper bound is exclusive, so colors are 0–6. Color 7 is kept for the
 				// unreachable marker.
 				int temp = Random.Range(0, 7);
@@ -166,8 +166,8 @@ public class LZInventoryManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator SetGroupSlot(int level) {
-		for (int i = 0; i < level; i++) {
+	IEnumerator SetGroupSlot(int count) {
+		for (int i = 0; i < count; i++) {
 			yield return new WaitForSeconds(0.1f);
 			// The retry loop below ends because this check proves at least one cell is empty.
 			if (CheckEmptySlot() > 0) {
@@ -188,7 +188,7 @@ public class LZInventoryManager : MonoBehaviour
 			}
 		}
 		// The next colors and the snapshot are taken even after the game-over break.
-		RandomNextColor(level);
+		RandomNextColor(count);
 		manage.Group_Suggest(NextSlotColor);
 		for (int i = 0; i < 49; i++) {
 			backupMap[BM, i] = realMap[i];

@@ -17,7 +17,7 @@ public class LZItemSlot : MonoBehaviour
 	int lastID;
 
 	LZInventoryManager Lzmanager;
-	UIHandling Handing;
+	UIHandling Handling;
 	G_Manage G_MNscript;
 	GameObject G_popup;
 	GameObject Audio;
@@ -31,7 +31,7 @@ public class LZItemSlot : MonoBehaviour
 		G_manage = GameObject.Find("G_manage");
 		G_MNscript = G_manage.transform.GetComponent<G_Manage>();
 		UImanage = GameObject.Find("UI_manage");
-		Handing = UImanage.transform.GetComponent<UIHandling>();
+		Handling = UImanage.transform.GetComponent<UIHandling>();
 		Manage = GameObject.Find("Matrix");
 		Lzmanager = Manage.transform.GetComponent<LZInventoryManager>();
 		Cursor_item = GameObject.Find("Cursor_item");
@@ -85,12 +85,12 @@ public class LZItemSlot : MonoBehaviour
 		// An enabled cursor sprite means a power-up is held. It acts only on an occupied cell; on
 		// an empty cell it is just dropped.
 		if (Cursor_item.GetComponent<UISprite>().enabled) {
-			UISprite icon = Cursor_item.GetComponent<UISprite>();
+			UISprite cursorIcon = Cursor_item.GetComponent<UISprite>();
 			if (mItem != null) {
-				if ((icon.spriteName == "item1") && (G_MNscript.NumItem[1] > 0)) {
+				if ((cursorIcon.spriteName == "item1") && (G_MNscript.NumItem[1] > 0)) {
 					SetSlot(null);
 					Lzmanager.UnTick(ID);
-					icon.enabled = false;
+					cursorIcon.enabled = false;
 					G_MNscript.NumItem[1]--;
 					Lzmanager.CheckEmptySlot();
 					if (Audio.transform.GetComponent<Soundmanager>().soundON == 1) {
@@ -98,7 +98,7 @@ public class LZItemSlot : MonoBehaviour
 					}
 					PlayerPrefs.SetInt("Item1" , G_MNscript.NumItem[1]);
 				}
-				if ((icon.spriteName == "item2") && (G_MNscript.NumItem[2] > 0)) {
+				if ((cursorIcon.spriteName == "item2") && (G_MNscript.NumItem[2] > 0)) {
 					Lzmanager.FullUnTick(ID);
 					// Edge checks keep the four neighbors on the board. item3 below clears the
 					// whole row of the cell.
@@ -111,7 +111,7 @@ public class LZItemSlot : MonoBehaviour
 					if (ID % 7 < 6)
 						Lzmanager.FullUnTick(ID + 1);
 
-					icon.enabled = false;
+					cursorIcon.enabled = false;
 					G_MNscript.NumItem[2]--;
 					Lzmanager.CheckEmptySlot();
 					if (Audio.transform.GetComponent<Soundmanager>().soundON == 1) {
@@ -119,11 +119,11 @@ public class LZItemSlot : MonoBehaviour
 					}
 					PlayerPrefs.SetInt("Item2" , G_MNscript.NumItem[2]);
 				}
-				if ((icon.spriteName == "item3") && (G_MNscript.NumItem[3] > 0)) {
+				if ((cursorIcon.spriteName == "item3") && (G_MNscript.NumItem[3] > 0)) {
 					for (int i = 0; i < 7; i++) {
 						Lzmanager.FullUnTick((ID / 7) * 7 + i);
 					}
-					icon.enabled = false;
+					cursorIcon.enabled = false;
 					G_MNscript.NumItem[3]--;
 					Lzmanager.CheckEmptySlot();
 					if (Audio.transform.GetComponent<Soundmanager>().soundON == 1) {
@@ -131,9 +131,9 @@ public class LZItemSlot : MonoBehaviour
 					}
 					PlayerPrefs.SetInt("Item3" , G_MNscript.NumItem[3]);
 				}
-				Handing.NumItem_refresh();
+				Handling.NumItem_refresh();
 			} else {
-				icon.enabled = false;
+				cursorIcon.enabled = false;
 			}
 
 		} else {

@@ -61,8 +61,8 @@ public class UIHandling : MonoBehaviour
 	/// (LZItemSlot.Calculate).
 	/// </summary>
 	public void ChooseItem(int id) {
-		UISprite icon = Cursor_item.GetComponent<UISprite>();
-		icon.spriteName = "item" + id;
-		icon.enabled = true;
+		UISprite cursorIcon = Cursor_item.GetComponent<UISprite>();
+		cursorIcon.spriteName = "item" + id;
+		cursorIcon.enabled = true;
 	}
 }
