@@ -158,8 +158,7 @@ public class LZInventoryManager : MonoBehaviour
 			if (i < count) {
 				// The upper bound is exclusive, so colors are 0–6. Color 7 is kept for the
 				// unreachable marker.
-				int temp = Random.Range(0, 7);
-				NextSlotColor[i] = temp;
+				NextSlotColor[i] = Random.Range(0, 7);
 			} else {
 				NextSlotColor[i] = -1;
 			}
@@ -268,7 +267,7 @@ public class LZInventoryManager : MonoBehaviour
 			int col = id % 7;
 			for (int i = 0; i < 49; i++) {
 				if ((realMap[i] == -1) && (i != id)) {
-					System.Collections.ArrayList arr = havePath(realMap, i / 7, i % 7, row, col);
+					ArrayList arr = havePath(realMap, i / 7, i % 7, row, col);
 					if (arr == null) {
 						SetupEquiptOneSlot(i, 7);
 					}
@@ -304,7 +303,7 @@ public class LZInventoryManager : MonoBehaviour
 	/// adjacency before occupancy, so it may be occupied. In dadi, -1 means unvisited and -2 marks
 	/// the root. The 49-entry queue is enough because each cell is enqueued once.
 	/// </summary>
-	System.Collections.ArrayList havePath(int[] a, int i1, int j1, int i2, int j2) {
+	ArrayList havePath(int[] a, int i1, int j1, int i2, int j2) {
 		int[,] dadi = new int[7,7];
 		int[,] dadj = new int[7,7];
 		int[] qi = new int[49];
@@ -385,8 +384,8 @@ public class LZInventoryManager : MonoBehaviour
 	/// <summary>
 	/// Returns the cells from the target back to the source, inclusive, as Vector2(row, col).
 	/// </summary>
-	System.Collections.ArrayList buildPath(int[,] dadi, int[,] dadj, int i1, int j1) {
-		System.Collections.ArrayList outp = new System.Collections.ArrayList();
+	ArrayList buildPath(int[,] dadi, int[,] dadj, int i1, int j1) {
+		ArrayList outp = new ArrayList();
 		while (true) {
 			outp.Add(new Vector2(i1, j1));
 			// oldx keeps the row so dadj is read from the same cell as dadi.
@@ -402,7 +401,7 @@ public class LZInventoryManager : MonoBehaviour
 
 	bool checkscore(int id) {
 
-		System.Collections.ArrayList arr = checkLines(realMap, id / 7, id % 7);
+		ArrayList arr = checkLines(realMap, id / 7, id % 7);
 		if (arr != null) {
 			G_MN.Num_line += 1;
 
@@ -445,7 +444,6 @@ public class LZInventoryManager : MonoBehaviour
 				manage.NumItem_refresh();
 				
 			}
-			arr = null;
 			return true;
 		} else {
 			return false;
@@ -456,7 +454,7 @@ public class LZInventoryManager : MonoBehaviour
 	/// The cells are freed in realMap after 0.3s and their sprites hidden after another 0.3s. A
 	/// snapshot that SetGroupSlot took in between (BM has moved on from slot) is freed of them too.
 	/// </summary>
-	IEnumerator EffectRemove(System.Collections.ArrayList arr) {
+	IEnumerator EffectRemove(ArrayList arr) {
 		int slot = BM;
 		yield return new WaitForSeconds(0.3f);
 		for (int i = 0; i < arr.Count; i++) {
@@ -474,8 +472,8 @@ public class LZInventoryManager : MonoBehaviour
 
 	}
 
-	System.Collections.ArrayList checkLines(int[] a, int iCenter, int jCenter) {
-		System.Collections.ArrayList arr = new System.Collections.ArrayList();
+	ArrayList checkLines(int[] a, int iCenter, int jCenter) {
+		ArrayList arr = new ArrayList();
 		// Directions are right, down, down-left and down-right, and each is walked both ways.
 		int[] deltI = { 0, 1, 1, 1 };
 		int[] deltJ = { 1, 0, -1, 1 };
